@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Resets the toggles under this object so only the default one is on.
+/// </summary>
+public class JournalDefaultButtonScript : MonoBehaviour {
+
+	[SerializeField] private Toggle toggleDefault;
+	// Use this for initialization
+	void Start () {
+		toggleDefault.isOn = true;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+
+	public void ToggleDefault() {
+
+		Toggle[] tt = GetComponentsInChildren<Toggle>();
+
+		foreach (var item in tt) {
+			item.isOn = false;
+		}
+		// Set after clearing all, so the default ends up on even if it is among them.
+		toggleDefault.isOn = true;
+	}
+}
