@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BoardGameFramework;
 
 /// <summary>
 /// Main menu root: builds the version label, routes the numbered menu buttons and exposes its

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.RectTransitions;
-using SgLib;
 using UnityEngine.UI;
 
 /// <summary>

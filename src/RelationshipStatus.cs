@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using BoardGameFramework;
-using SimpleJSON;
 
 [System.Serializable]
 class RelationshipStatus

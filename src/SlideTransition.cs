@@ -43,9 +43,7 @@ public class SlideTransition : MonoBehaviour
     public void Slide(bool inverse = false)
     {
         isMoving = true;
-        // Measures from initialPosition to m_TargetLocation as a point, while movement uses
-        // initialPosition plus the offset.
-        distance = Vector3.Distance(initialPosition, m_TargetLocation);
+        distance = m_TargetLocation.magnitude;
         // Flipping the progress lets a reversed slide start where the last one stopped: 0.3
         // becomes 0.7.
         if (lerpPosition > 0)
