@@ -1,3 +1,4 @@
+using YYMAction = BELRENEXAction;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

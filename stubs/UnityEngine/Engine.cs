@@ -121,7 +121,16 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        public int samples { get; private set; }
+
+        /// <summary>A clip of that length; its samples are not kept, as audio plays nothing here.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, samples = lengthSamples };
+        }
+    }
 
     public class TextAsset : Object
     {

@@ -56,6 +56,12 @@ namespace UnityEngine
             StandIn.objects.Add(this);
         }
 
+        /// <summary>The first active object of that name in the scene.</summary>
+        public static GameObject Find(string name)
+        {
+            return StandIn.objects.Find(o => o.name == name && o.activeInHierarchy);
+        }
+
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -169,7 +175,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -178,9 +184,14 @@ namespace UnityEngine
         [SerializeField] internal Quaternion m_Rotation = Quaternion.identity;
 
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+        /// <summary>The child at that name, or at that path of names joined by '/'.</summary>
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+                if ((t = t.children.Find(c => c.name == part)) == null) return null;
+            return t;
+        }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityExtensions;
+
+namespace ObriTro
+{
+    /// <summary>
+    /// A stack of popups, each an instance of the prefab Popups/&lt;Name&gt;, the newest on top. A
+    /// popup shown with a close callback calls it when it closes.
+    /// </summary>
+    public class PopupService : MonoBehaviour
+    {
+        private readonly List<GameObject> m_Popups = new List<GameObject>();
+        private readonly Dictionary<GameObject, BELRENEXAction> m_OnClose = new Dictionary<GameObject, BELRENEXAction>();
+
+        private GameObject Show(string name)
+        {
+            GameObject popup = Instantiate(Resources.Load<GameObject>("Popups/" + name));
+            m_Popups.Add(popup);
+            return popup;
+        }
+
+        public void ShowConfirmationCanvas(string message, BELRENEXAction yesAction = null, BELRENEXAction noAction = null)
+        {
+            Show("ConfirmationCanvas").GetComponent<VNConfirmationScript>().Init(message, yesAction, noAction);
+        }
+
+        /// <summary>
+        /// The confirmation popup with one button, labelled buttonText.
+        /// </summary>
+        public void ShowNotificationCanvas(string message, string buttonText, BELRENEXAction callback)
+        {
+            Show("NotificationCanvas").GetComponent<VNConfirmationScript>().Init(message, callback, null, buttonText);
+        }
+
+        public void ShowCreditsCanvas(BELRENEXAction onClose)
+        {
+            m_OnClose[Show("CreditsCanvas")] = onClose;
+        }
+
+        public void ShowOptionsCanvas()
+        {
+            Show("OptionsCanvas");
+        }
+
+        /// <summary>
+        /// Load only (from the main menu): the popup's SaveButton is hidden.
+        /// </summary>
+        public void ShowSaveLoadCanvas(bool isLoadOnly)
+        {
+            Show("SaveLoadCanvas").transform.Find("SaveButton").gameObject.SetActive(!isLoadOnly);
+        }
+
+        public void ShowShopCanvas()
+        {
+            Show("ShopCanvas");
+        }
+
+        /// <summary>
+        /// Read again from the extras: the popup's CloseButton is shown.
+        /// </summary>
+        public void ShowEndOfGameLetterCanvas(bool isReplay)
+        {
+            Show("EndOfGameLetterCanvas").transform.Find("CloseButton").gameObject.SetActive(isReplay);
+        }
+
+        public void CloseTopestPopup()
+        {
+            if (m_Popups.Count == 0)
+            {
+                return;
+            }
+            GameObject popup = m_Popups[m_Popups.Count - 1];
+            m_Popups.RemoveAt(m_Popups.Count - 1);
+            Destroy(popup);
+            BELRENEXAction onClose;
+            if (m_OnClose.TryGetValue(popup, out onClose))
+            {
+                m_OnClose.Remove(popup);
+                onClose.InvokeEvent();
+            }
+        }
+
+        public void CloseAllPopups()
+        {
+            while (m_Popups.Count > 0)
+            {
+                CloseTopestPopup();
+            }
+        }
+    }
+}

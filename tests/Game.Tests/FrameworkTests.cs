@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using ObriTro;
+using UnityEditor.Events;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FrameworkTests : SceneTest
+{
+    /// <summary>The confirmation popup's prefab, as the host ships it.</summary>
+    protected static void ConfirmationPrefab(string name = "ConfirmationCanvas")
+    {
+        GameObject prefab = StandIn.Prefab("Popups/" + name);
+        Text question = Make<Text>(prefab.transform), yes = Make<Text>(prefab.transform), no = Make<Text>(prefab.transform);
+        yes.gameObject.name = "Yes";
+        no.gameObject.name = "No";
+        Add<VNConfirmationScript>(prefab, "m_questionText", question.gameObject, "m_ButtonTextYes", yes, "m_ButtonTextNo", no);
+    }
+
+    protected static VNConfirmationScript Popup(string name = "ConfirmationCanvas")
+    {
+        GameObject popup = GameObject.Find(name + "(Clone)");
+        return popup == null ? null : popup.GetComponent<VNConfirmationScript>();
+    }
+
+    [Fact]
+    public void LocalizeTextSetsKnownKeysAndLeavesTheRest()
+    {
+        Text known = Make<Text>(null, "m_Text", "scene");
+        Add<LocalizeText>(known.gameObject, "key", "hannahText", "isUpperCase", true);
+        Assert.Equal("HANNAH", known.text);
+
+        Text unknown = Make<Text>(null, "m_Text", "scene");
+        Add<LocalizeText>(unknown.gameObject, "key", "noSuchKey");
+        Assert.Equal("scene", unknown.text);
+
+        Text empty = Make<Text>(null, "m_Text", "scene");
+        Add<LocalizeText>(empty.gameObject, "key", "");
+        Assert.Equal("scene", empty.text);
+        Assert.Contains(StandIn.Logs, l => l.StartsWith("Warning: Unable to localize text, Key is empty"));
+    }
+
+    [Fact]
+    public void MainMenuButtonHoverShowsLinesAndPlaysOnlyWhileInteractable()
+    {
+        GameObject lines = new GameObject("lines");
+        Text text = Make<Text>();
+        Button button = Make<Button>();
+        MainMenuButtonScript script = Make<MainMenuButtonScript>(null, "m_Lines", lines, "m_TextComponent", text, "m_ButtonComponent", button);
+        StandIn.Step(0);
+        Assert.False(lines.activeSelf);
+
+        script.MouseEnter();
+        Assert.True(lines.activeSelf);
+        Assert.Equal(0.55f, text.color.a);
+        Assert.Equal(new[] { "MouseHoverButton" }, StandIn.Played);
+        script.MouseExit();
+        Assert.False(lines.activeSelf);
+        Assert.Equal(1f, text.color.a);
+
+        button.interactable = false;
+        script.MouseEnter();
+        Assert.False(lines.activeSelf);
+        Assert.Single(StandIn.Played);
+    }
+
+    [Fact]
+    public void ConfirmationClosesThenRunsItsCallback()
+    {
+        ConfirmationPrefab();
+        List<string> calls = new List<string>();
+        PopupService popups = Service.Get<PopupService>();
+
+        popups.ShowConfirmationCanvas("Quit?", p => calls.Add(Popup() == null ? "yes after close" : "yes while open"), p => calls.Add("no"));
+        VNConfirmationScript popup = Popup();
+        Assert.Equal("Quit?", popup.GetComponentInChildren<Text>().text);
+        popup.Yes();
+        Assert.Null(Popup());
+
+        popups.ShowConfirmationCanvas("Again?", null, p => calls.Add(Popup() == null ? "no after close" : "no while open"));
+        Popup().Cancel();
+        Assert.Equal(new[] { "yes after close", "no after close" }, calls);
+        Assert.Equal(new[] { "MouseButtonClick", "MouseButtonClick" }, StandIn.Played);
+
+        ConfirmationPrefab("NotificationCanvas");
+        popups.ShowNotificationCanvas("Offline", "Retry", null);
+        Assert.Equal("Retry", Popup("NotificationCanvas").transform.Find("Yes").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void CreditsCloseEveryPopupAndRunTheCloseCallback()
+    {
+        StandIn.Prefab("Popups/OptionsCanvas");
+        Add<VNCreditsCanvas>(StandIn.Prefab("Popups/CreditsCanvas"));
+        bool closed = false;
+        Service.Get<PopupService>().ShowOptionsCanvas();
+        Service.Get<PopupService>().ShowCreditsCanvas(p => closed = true);
+
+        GameObject.Find("CreditsCanvas(Clone)").GetComponent<VNCreditsCanvas>().Close();
+        Assert.True(closed);
+        Assert.Null(GameObject.Find("CreditsCanvas(Clone)"));
+        Assert.Null(GameObject.Find("OptionsCanvas(Clone)"));
+    }
+
+    [Fact]
+    public void QuickTimeSettingPicksItsToggle()
+    {
+        ToggleGroup group = Make<ToggleGroup>();
+        Toggle dontSkip = Make<Toggle>(null, "m_Group", group), skip = Make<Toggle>(null, "m_Group", group);
+        PlayerPrefs.SetInt(GameData.PLAYER_PREFS_VERSION + "SkipQuickTime", 1);
+        QTEsettingsScript settings = Make<QTEsettingsScript>(null, "m_ToggleGroup", group);
+        settings.m_Toggles = new[] { dontSkip, skip };
+        StandIn.Step(0);
+        Assert.True(skip.isOn);
+        Assert.Equal(1, settings.CheckForSetting());
+
+        settings.SetDefault();
+        Assert.Equal(0, PlayerPrefs.GetInt(GameData.PLAYER_PREFS_VERSION + "SkipQuickTime", 5));
+        Assert.True(dontSkip.isOn);
+        Assert.False(skip.isOn);
+        Assert.Equal(0, settings.CheckForSetting());
+    }
+
+    [Fact]
+    public void InGameTitleFadesInHoldsFadesOutClosesAndCallsBack()
+    {
+        StandIn.Prefab("Popups/OptionsCanvas");
+        Service.Get<PopupService>().ShowOptionsCanvas();
+        CanvasGroup group = Make<CanvasGroup>();
+        TweenFade fade = Add<TweenFade>(group.gameObject, "m_Enabled", false);
+        VNInGameTitleScript title = Add<VNInGameTitleScript>(group.gameObject, "m_text", Make<Text>(), "m_subText", Make<Text>(),
+            "m_waitTimeTillFade", 1f, "m_fadeScript", fade);
+        UnityEventTools.AddVoidPersistentListener(fade.onFadeEnd, title.OnFadeComplete);
+        object[] result = null;
+        title.Init("Chapter 2", "Hannah", p => result = p);
+
+        Run(0.25f);
+        Assert.Equal(0.5f, group.alpha, 2);
+        Run(1.25f);
+        Assert.Equal(1f, group.alpha);
+        Assert.Null(result);
+        Run(0.5f);
+        Assert.Equal(0f, group.alpha);
+        Assert.Equal(new object[] { true, "showingametitle" }, result);
+        Assert.Null(GameObject.Find("OptionsCanvas(Clone)"));
+    }
+
+    [Fact]
+    public void ChangedGameDataIsWrittenAndReadBack()
+    {
+        GameData data = GameUtility.GetGameData();
+        data.unlockedGallery.Add("cg_hannah");
+        data.gameVariables.Add(new VNVariable { name = "GameLetter", value = 2 });
+        data.saveData.MarkDirty();
+        Assert.False(GameData.Load().isGalleryUnlocked("cg_hannah"));
+        StandIn.Step(0.1f);
+
+        GameData loaded = GameData.Load();
+        Assert.True(loaded.isGalleryUnlocked("cg_hannah"));
+        Assert.Equal(2, loaded.getGameVNVariable("GameLetter"));
+        Assert.Equal(0, loaded.getGameVNVariable("GameTrailer"));
+        Assert.False(data.saveData.ShouldWrite());
+    }
+
+    [Fact]
+    public void SongButtonReportsItselfAndItsPointer()
+    {
+        List<string> events = new List<string>();
+        UnityEngine.Events.UnityEvent enter = new UnityEngine.Events.UnityEvent();
+        enter.AddListener(() => events.Add("enter"));
+        SongButton song = Make<SongButton>(null, "m_SongNameText", Make<Text>(), "m_glowImage", Make<Image>(), "m_OnPointerEnterEvent", enter);
+        song.Init("Main Theme", "theme", "theme_pic", p => events.Add(((SongButton)p[0]).AssetName));
+        song.OnPointerEnter(null);
+        song.OnPointerExit(null);
+        song.OnClick();
+        Assert.Equal(new[] { "enter", "theme" }, events);
+    }
+}
