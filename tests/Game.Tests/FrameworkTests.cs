@@ -175,3 +175,41 @@ public class FrameworkTests : SceneTest
         Assert.Equal(new[] { "enter", "theme" }, events);
     }
 }
+
+public class ShopItemTests : SceneTest
+{
+    [Fact]
+    public void ShopItemShowsItsStateAndReportsItsClick()
+    {
+        Text price = Make<Text>();
+        Button button = Make<Button>();
+        GameObject locked = new GameObject("locked"), details = new GameObject("details"), ribbon = new GameObject("ribbon");
+        ShopItem item = Make<ShopItem>(null, "m_PriceText", price, "m_Button", button, "m_LockedCover", locked, "m_ItemDetailsPanel", details,
+            "m_RibbonObject", ribbon, "m_OriginalPriceText", Make<Text>(), "m_TimePanel", new GameObject("time"));
+        ribbon.SetActive(true);
+        object clicked = null;
+
+        item.Init(null, ShopItem.State.Locked, p => clicked = p[0]);
+        Assert.True(locked.activeSelf);
+        Assert.False(button.interactable || details.activeSelf || ribbon.activeSelf);
+        item.Init(new UnityEngine.Purchasing.ProductMetadata("$2.99", "Chapter 2", "", "USD", 2.99m), ShopItem.State.Available, p => clicked = p[0]);
+        Assert.Equal("$2.99", price.text);
+        Assert.True(button.interactable && details.activeSelf);
+        Assert.False(locked.activeSelf);
+        item.OnClick();
+        Assert.Same(item, clicked);
+        item.Init(null, ShopItem.State.Purchased);
+        Assert.Equal("PURCHASED", price.text);
+        Assert.False(button.interactable);
+    }
+
+    [Fact]
+    public void GallerySelectorSendsItsBatch()
+    {
+        object batch = null;
+        VNGallerySelectorScript.clickAction = p => batch = p[0];
+        Make<VNGallerySelectorScript>(null, "batchNo", 12).OnSelectorClicked();
+        VNGallerySelectorScript.clickAction = null;
+        Assert.Equal(12, batch);
+    }
+}
