@@ -15,13 +15,16 @@ namespace ObriTro
     }
 
     /// <summary>
-    /// The game's settings file, Resources/settings: the build's flags.
+    /// The game's settings file, Resources/settings: the build's flags and the game server's address.
     /// </summary>
     [XmlRoot("GameSettings")]
     public class GameSettings
     {
         [XmlElement("BuildType")]
         public List<BUILD_TYPE_ENUM> buildTypes = new List<BUILD_TYPE_ENUM>();
+
+        [XmlElement("ServerUrl")]
+        public string serverUrl;
     }
 
     public class VNVariable
@@ -61,6 +64,10 @@ namespace ObriTro
         public string DiscountTimer;
         public string playerKey;
         public string refresh_token;
+        /// <summary>
+        /// Store receipts not yet accepted or refused by the game's server, oldest first.
+        /// </summary>
+        public List<IAPReceiptData> receipts = new List<IAPReceiptData>();
 
         [XmlIgnore]
         public SaveDataVariables saveData = new SaveDataVariables();
@@ -107,6 +114,39 @@ namespace ObriTro
                 new XmlSerializer(typeof(GameData)).Serialize(writer, this);
             }
             saveData.EndWritting();
+        }
+
+        public IAPReceiptData GetUnprocessedReceipt()
+        {
+            return receipts.Count > 0 ? receipts[0] : null;
+        }
+
+        public void ClearUnprocessedReceipt()
+        {
+            receipts.RemoveAt(0);
+            saveData.MarkDirty();
+        }
+
+        public void ProcessSessionResponse(SessionResponse session)
+        {
+            playerKey = session.player_key;
+            refresh_token = session.refresh_token;
+            saveData.MarkDirty();
+        }
+
+        /// <summary>
+        /// Unlocks the chapters the server answered for the oldest receipt, which is then done.
+        /// </summary>
+        public void ProcessIAPResponse(IAPResponse response)
+        {
+            foreach (string chapter in response.chapters)
+            {
+                if (!unlockedChapters.Contains(chapter))
+                {
+                    unlockedChapters.Add(chapter);
+                }
+            }
+            ClearUnprocessedReceipt();
         }
 
         public bool isDLCUnlocked(string chapter)

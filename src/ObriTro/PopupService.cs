@@ -12,6 +12,7 @@ namespace ObriTro
     {
         private readonly List<GameObject> m_Popups = new List<GameObject>();
         private readonly Dictionary<GameObject, BELRENEXAction> m_OnClose = new Dictionary<GameObject, BELRENEXAction>();
+        private GameObject m_IAPLoading;
 
         private GameObject Show(string name)
         {
@@ -62,6 +63,32 @@ namespace ObriTro
         public void ShowEndOfGameLetterCanvas(bool isReplay)
         {
             Show("EndOfGameLetterCanvas").transform.Find("CloseButton").gameObject.SetActive(isReplay);
+        }
+
+        /// <summary>
+        /// Sends the store's unprocessed receipts to the game's server while its Waiting view shows.
+        /// </summary>
+        public void ShowIAPLoadingCanvas()
+        {
+            m_IAPLoading = Show("IAPLoadingCanvas");
+            m_IAPLoading.GetComponent<VNIAPLoadingScript>().Init();
+        }
+
+        public void IAPLoadingCanvasEnd()
+        {
+            if (m_IAPLoading != null)
+            {
+                m_IAPLoading.transform.Find("Waiting").gameObject.SetActive(false);
+            }
+        }
+
+        /// <summary>
+        /// The download popup stays out of the stack: it closes itself when its download ends,
+        /// whatever was opened or closed meanwhile.
+        /// </summary>
+        public VNDLCDownloadScript ShowDLCDownloadCanvas()
+        {
+            return Instantiate(Resources.Load<GameObject>("Popups/DLCDownloadCanvas")).GetComponent<VNDLCDownloadScript>();
         }
 
         public void CloseTopestPopup()

@@ -2,7 +2,7 @@
 // application and its paths, input, player prefs, resources (text files from the output's Resources
 // folder; blank placeholder art and audio, as all art is missing), renderers, canvas groups, audio
 // sources that record what they play, scene loading (UnityEngine.SceneManagement), analytics
-// (UnityEngine.Analytics) and the store's product metadata (UnityEngine.Purchasing).
+// (UnityEngine.Analytics).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -237,26 +237,5 @@ namespace UnityEngine.Analytics
             StandIn.AnalyticsEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
             return AnalyticsResult.Ok;
         }
-    }
-}
-
-namespace UnityEngine.Purchasing
-{
-    public class ProductMetadata
-    {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        {
-            localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
-        }
-
-        public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
-        public string isoCurrencyCode { get; }
-        public decimal localizedPrice { get; }
     }
 }

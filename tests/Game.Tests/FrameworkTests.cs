@@ -6,22 +6,6 @@ using UnityEngine.UI;
 
 public class FrameworkTests : SceneTest
 {
-    /// <summary>The confirmation popup's prefab, as the host ships it.</summary>
-    protected static void ConfirmationPrefab(string name = "ConfirmationCanvas")
-    {
-        GameObject prefab = StandIn.Prefab("Popups/" + name);
-        Text question = Make<Text>(prefab.transform), yes = Make<Text>(prefab.transform), no = Make<Text>(prefab.transform);
-        yes.gameObject.name = "Yes";
-        no.gameObject.name = "No";
-        Add<VNConfirmationScript>(prefab, "m_questionText", question.gameObject, "m_ButtonTextYes", yes, "m_ButtonTextNo", no);
-    }
-
-    protected static VNConfirmationScript Popup(string name = "ConfirmationCanvas")
-    {
-        GameObject popup = GameObject.Find(name + "(Clone)");
-        return popup == null ? null : popup.GetComponent<VNConfirmationScript>();
-    }
-
     [Fact]
     public void LocalizeTextSetsKnownKeysAndLeavesTheRest()
     {

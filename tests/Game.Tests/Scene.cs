@@ -1,5 +1,7 @@
 using System;
+using ObriTro;
 using UnityEngine;
+using UnityEngine.UI;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -43,6 +45,70 @@ public abstract class SceneTest : IDisposable
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
         return go;
+    }
+
+    /// <summary>The confirmation popup's prefab, as the host ships it.</summary>
+    protected static void ConfirmationPrefab(string name = "ConfirmationCanvas")
+    {
+        GameObject prefab = StandIn.Prefab("Popups/" + name);
+        Text question = Make<Text>(prefab.transform), yes = Make<Text>(prefab.transform), no = Make<Text>(prefab.transform);
+        yes.gameObject.name = "Yes";
+        no.gameObject.name = "No";
+        Add<VNConfirmationScript>(prefab, "m_questionText", question.gameObject, "m_ButtonTextYes", yes, "m_ButtonTextNo", no);
+    }
+
+    protected static VNConfirmationScript Popup(string name = "ConfirmationCanvas")
+    {
+        GameObject popup = GameObject.Find(name + "(Clone)");
+        return popup == null ? null : popup.GetComponent<VNConfirmationScript>();
+    }
+
+    /// <summary>The game server's stand-in on a free loopback port, set as the game's server address.</summary>
+    protected static GameServer StartServer(bool acceptReceipts)
+    {
+        GameServer server = new GameServer(SetFreeServerPort(), acceptReceipts);
+        server.Start();
+        return server;
+    }
+
+    protected static int SetFreeServerPort()
+    {
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        GameData.Settings.serverUrl = "http://127.0.0.1:" + port + "/";
+        return port;
+    }
+
+    /// <summary>Runs frames until done, as the server answers in its own time.</summary>
+    protected static void RunUntil(Func<bool> done)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > 15) throw new TimeoutException();
+            StandIn.Step(0.02f);
+            System.Threading.Thread.Sleep(2);
+        }
+    }
+
+    /// <summary>The purchase popups' prefabs: IAP loading (with its Waiting view), notification,
+    /// confirmation and download.</summary>
+    protected static void PurchasePrefabs()
+    {
+        GameObject loading = StandIn.Prefab("Popups/IAPLoadingCanvas");
+        Child(loading.transform, "Waiting");
+        Add<VNIAPLoadingScript>(loading);
+        ConfirmationPrefab();
+        ConfirmationPrefab("NotificationCanvas");
+        Add<VNDLCDownloadScript>(StandIn.Prefab("Popups/DLCDownloadCanvas"));
+    }
+
+    protected static string Message(string popup)
+    {
+        VNConfirmationScript p = Popup(popup);
+        return p == null ? null : p.GetComponentInChildren<Text>().text;
     }
 
     protected static void Run(float seconds, float step = 0.05f)
