@@ -45,6 +45,7 @@ public class EndChapterShopController : MonoBehaviour {
     private float secondsLeft;
 
     private string chapterId;
+    private string requestedChapterId;
     private string bundleId;
     private string productId;
     private ChapterBundle chapterBundle;
@@ -93,8 +94,8 @@ public class EndChapterShopController : MonoBehaviour {
     public void Init(string p_chapterId) {
 
         // With no network the retry popup shows instead of the shop; retry calls Init again with
-        // this.chapterId, which holds the product id of the last initialised chapter, not the
-        // short chapter number.
+        // the same chapter number.
+        requestedChapterId = p_chapterId;
         if (Application.internetReachability == NetworkReachability.NotReachable) {
             HandleRetry();
         }
@@ -255,7 +256,7 @@ public class EndChapterShopController : MonoBehaviour {
 
     private void HandleRetry() {
         Service.Get<PopupService>().ShowNotificationCanvas(Service.Get<LocalizationService>().GetLocalizedText("noInternetMsg"), "Retry", (param) => {
-            Init(chapterId);
+            Init(requestedChapterId);
         });
     }
 

@@ -84,7 +84,7 @@ public class ShopController : MonoBehaviour
             {
                 if (!GameUtility.GetGameData().isDLCUnlocked("4"))
                 {
-                    Debug.Log("Chapter 3 is unlocked, bundle button will be  Chap 3 Onwards");
+                    Debug.Log("Chapter 3 is unlocked, bundle button will be  Chap 4 Onwards");
                     bundleId = IAPService.kChapter4OnwardsID.id;
                 }
             }
@@ -146,7 +146,7 @@ public class ShopController : MonoBehaviour
             }
             else if (bundleId == IAPService.kChapter4OnwardsID.id)
             {
-                title = Service.Get<LocalizationService>().GetLocalizedText("chapter3Text");
+                title = Service.Get<LocalizationService>().GetLocalizedText("chapter4Text");
                 subtitle = Service.Get<LocalizationService>().GetLocalizedText("onwardsText");
             }
             // Init hides the ribbon and time panel, so they are switched on again below for the

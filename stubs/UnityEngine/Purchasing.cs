@@ -1,8 +1,9 @@
 // Stand-in for Unity's in-app purchasing and the store behind it (UnityEngine.Purchasing). The store
-// knows its products and their prices from its own catalogue below. Every purchase is answered as not
-// paid, unless the player's payment was approved for that product in StandIn.ApprovedPurchases (a
-// test's own call); a paid purchase comes with a receipt naming its product. Restoring gives back only
-// what this store sold during the run.
+// answers a purchase or a restore on the next frame, as a store's dialog does. It knows its products
+// and their prices from its own catalogue below. Every purchase is answered as not paid, unless the
+// player's payment was approved for that product in StandIn.ApprovedPurchases (a test's own call); a
+// paid purchase comes with a receipt naming its product. Restoring gives back only what this store
+// sold during the run.
 using System;
 using System.Collections.Generic;
 
@@ -116,7 +117,9 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; } = new ProductCollection();
 
-        public void InitiatePurchase(string productId)
+        public void InitiatePurchase(string productId) { StandIn.nextFrame.Add(() => Purchase(productId)); }
+
+        private void Purchase(string productId)
         {
             Product product = products.WithID(productId);
             if (product == null) { listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.NonConsumable), null), PurchaseFailureReason.ProductUnavailable); return; }
@@ -133,7 +136,9 @@ namespace UnityEngine.Purchasing
 
         public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
 
-        public void RestoreTransactions(Action<bool> callback)
+        public void RestoreTransactions(Action<bool> callback) { StandIn.nextFrame.Add(() => Restore(callback)); }
+
+        private void Restore(Action<bool> callback)
         {
             foreach (Product product in products.all)
                 if (StandIn.Sold.Contains(product.definition.id))

@@ -19,12 +19,14 @@ public class PurchaseTests : SceneTest
         object[] failed = null;
         IAPService.OnPurchaseFailed = p => failed = p;
         Service.Get<IAPService>().BuyProductID("chap2");
+        StandIn.Step(0.02f);
         Assert.Equal("chap2", failed[0]);
         Assert.Null(GameUtility.GetGameData().GetUnprocessedReceipt());
         Assert.Null(GameObject.Find("IAPLoadingCanvas(Clone)"));
 
         StandIn.ApprovedPurchases.Add("chap2");
         Service.Get<IAPService>().BuyProductID("chap2");
+        StandIn.Step(0.02f);
         Assert.Equal("chap2", GameUtility.GetGameData().GetUnprocessedReceipt().productid);
         Assert.NotNull(GameObject.Find("IAPLoadingCanvas(Clone)"));
         Assert.Equal("$2.99", Service.Get<IAPService>().GetProductInfo("chap2").localizedPriceString);

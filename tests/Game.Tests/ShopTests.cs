@@ -1,0 +1,213 @@
+using System;
+using ObriTro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShopTests : SceneTest
+{
+    public override void Dispose()
+    {
+        base.Dispose();
+        VNIAPLoadingScript.OnPurchaseEnd = null;
+    }
+
+    private static string SaleStartedSecondsAgo(double seconds)
+    {
+        return ((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - seconds).ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    private static ShopItem Item(Transform parent)
+    {
+        ShopItem item = Make<ShopItem>(parent);
+        foreach (string text in new[] { "m_TitleText", "m_SubtitleText", "m_DiscountText", "m_PriceText", "m_OriginalPriceText", "m_TimerText" })
+            Set(item, text, Make<Text>(item.transform));
+        foreach (string view in new[] { "m_RibbonObject", "m_ItemDetailsPanel", "m_LockedCover", "m_TimePanel" })
+            Set(item, view, Child(item.transform, view));
+        Set(item, "m_Button", Make<Button>(item.transform));
+        return item;
+    }
+
+    private static ShopController ShowShop()
+    {
+        GameObject prefab = StandIn.Prefab("Popups/ShopCanvas");
+        ShopItem[] items = new ShopItem[6];
+        for (int i = 0; i < 6; i++) items[i] = Item(prefab.transform);
+        Add<ShopController>(prefab, "bundleItem", Item(prefab.transform), "shopItems", items, "m_RestorePurchaseButton", Child(prefab.transform));
+        Service.Get<PopupService>().ShowShopCanvas();
+        StandIn.Step(0.02f);
+        return GameObject.Find("ShopCanvas(Clone)").GetComponent<ShopController>();
+    }
+
+    private static ShopItem Bundle(ShopController shop) { return (ShopItem)typeof(ShopController).GetField("bundleItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop); }
+    private static ShopItem[] Items(ShopController shop) { return (ShopItem[])typeof(ShopController).GetField("shopItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop); }
+
+    [Fact]
+    public void ShopOffersTheBundleThatFitsWhatIsOwned()
+    {
+        ShopController shop = ShowShop();
+        Assert.Equal("ALL CHAPTERS -20% $14.35", Bundle(shop).TitleText.text + " " + Bundle(shop).SubtitleText.text + " " + Bundle(shop).DiscountText.text + " " + Bundle(shop).PriceText.text);
+        Assert.Equal("$2.99", Items(shop)[0].PriceText.text);
+        Assert.True(Items(shop)[1].LockedCover.activeSelf);
+        Assert.True(Items(shop)[5].LockedCover.activeSelf);
+        Service.Get<PopupService>().CloseAllPopups();
+
+        GameUtility.GetGameData().unlockedChapters.Add("2");
+        shop = ShowShop();
+        Assert.Equal("Chapter 3 ONWARDS $11.96", Bundle(shop).TitleText.text + " " + Bundle(shop).SubtitleText.text + " " + Bundle(shop).PriceText.text);
+        Assert.False(Bundle(shop).RibbonObject.activeSelf);
+        Assert.Equal("PURCHASED", Items(shop)[0].PriceText.text);
+        Assert.Equal("$2.99", Items(shop)[1].PriceText.text);
+        Service.Get<PopupService>().CloseAllPopups();
+
+        GameUtility.GetGameData().unlockedChapters.Add("3");
+        shop = ShowShop();
+        Assert.Equal("Chapter 4 ONWARDS $9.56", Bundle(shop).TitleText.text + " " + Bundle(shop).SubtitleText.text + " " + Bundle(shop).PriceText.text);
+        Service.Get<PopupService>().CloseAllPopups();
+
+        GameUtility.GetGameData().unlockedChapters.Add("4");
+        Assert.False(Bundle(ShowShop()).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ShopSaleShowsItsTimerAndFallsBackAtZero()
+    {
+        GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(86400 - 3600);
+        ShopItem bundle = Bundle(ShowShop());
+        StandIn.Step(0.02f);
+        Assert.Equal("-35% $11.66", bundle.DiscountText.text + " " + bundle.PriceText.text);
+        Assert.True(bundle.TimePanel.activeSelf);
+        Assert.StartsWith("00:", bundle.TimerText.text);
+        StandIn.Step(3900f);
+        StandIn.Step(0.02f);
+        Assert.Equal("-20% $14.35", bundle.DiscountText.text + " " + bundle.PriceText.text);
+        Assert.False(bundle.TimePanel.activeSelf);
+    }
+
+    [Fact]
+    public void ShopPurchaseFailsUnpaidThenGoesThroughTheServerAndRestores()
+    {
+        PurchasePrefabs();
+        GameObject notification = new GameObject("ShopNotification");
+        MainMenuController menu = Make<MainMenuController>(null, "m_ShopNotification", notification, "m_VersionInfo", Make<Text>());
+        Make<SceneStarter>(null, "mainMenuController", menu);
+        ShopController shop = ShowShop();
+        Items(shop)[0].OnClick();
+        StandIn.Step(0.02f);
+        Assert.Null(GameObject.Find("IAPLoadingCanvas(Clone)"));
+
+        GameServer server = StartServer(true);
+        StandIn.ApprovedPurchases.Add("chap2");
+        Items(shop)[0].OnClick();
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        Popup("NotificationCanvas").Yes();
+        Popup().Cancel();
+        Assert.Equal("PURCHASED", Items(shop)[0].PriceText.text);
+        Assert.Equal("$2.99", Items(shop)[1].PriceText.text);
+        Assert.False(notification.activeSelf);
+
+        shop.RestorePurchase();
+        StandIn.Step(0.02f);
+        Assert.Equal("chap2", GameUtility.GetGameData().GetUnprocessedReceipt().productid);
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        server.Stop();
+        Popup("NotificationCanvas").Yes();
+        Popup().Cancel();
+
+        shop.Close();
+        Assert.Null(GameObject.Find("ShopCanvas(Clone)"));
+        Assert.Equal("MouseButtonClick", StandIn.Played[StandIn.Played.Count - 1]);
+    }
+
+    private static EndChapterShopController EndShop(params Text[] labels)
+    {
+        CanvasGroup contents = Make<CanvasGroup>();
+        Add<TweenFade>(contents.gameObject, "m_Enabled", false);
+        EndChapterShopController shop = Make<EndChapterShopController>(contents.transform, "m_Contents", contents.GetComponent<TweenFade>(),
+            "m_Chapters", labels, "m_CharacterSprites", new Sprite[6], "m_BGSprites", new Sprite[2], "m_BundleArea", new GameObject("bundle"),
+            "m_ChapterDetailsRectTransform", contents.transform);
+        foreach (string view in new[] { "m_Ribbon", "m_TimeContainer" }) Set(shop, view, Child(shop.transform, view));
+        foreach (string text in new[] { "m_DiscountText", "m_ChapterNumber", "m_ChapterName", "m_ChapterPrice", "m_BundleOriginalPrice", "m_BundleName", "m_BundlePrice", "m_Timer" })
+            Set(shop, text, Make<Text>(shop.transform));
+        Set(shop, "m_CharacterImage", Make<Image>(shop.transform), "m_Background", Make<Image>(shop.transform));
+        return shop;
+    }
+
+    private static string Shown(EndChapterShopController shop, params string[] texts)
+    {
+        string shown = "";
+        foreach (string text in texts) shown += ((Text)typeof(EndChapterShopController).GetField(text, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop)).text + "|";
+        return shown;
+    }
+
+    [Fact]
+    public void EndOfChapterShopOffersTheChapterAndItsBundle()
+    {
+        Text chapter2 = Make<Text>(), chapter3 = Make<Text>();
+        EndChapterShopController shop = EndShop(chapter2, chapter3);
+        shop.Init("3");
+        Assert.Equal("Chapter 3|Zachary|$2.99|Chapter 3 Onwards|$11.96|", Shown(shop, "m_ChapterNumber", "m_ChapterName", "m_ChapterPrice", "m_BundleName", "m_BundlePrice"));
+        Assert.Equal(0.549f, chapter2.color.r);
+        Assert.Equal(1f, chapter3.color.r);
+
+        GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(600);
+        shop.Init("2");
+        Assert.Equal("-35%|$17.94|$11.66|", Shown(shop, "m_DiscountText", "m_BundleOriginalPrice", "m_BundlePrice"));
+    }
+
+    [Fact]
+    public void EndOfChapterShopRetriesWithoutInternetAndMovesOnAfterAPurchase()
+    {
+        ConfirmationPrefab("NotificationCanvas");
+        EndChapterShopController shop = EndShop(Make<Text>(), Make<Text>());
+        StandIn.InternetReachability = NetworkReachability.NotReachable;
+        shop.Init("4");
+        Assert.Equal("No internet connection. Please try again.", Message("NotificationCanvas"));
+        StandIn.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Popup("NotificationCanvas").Yes();
+        Assert.Equal("Chapter 4|Marianne|Chapter 4 Onwards|", Shown(shop, "m_ChapterNumber", "m_ChapterName", "m_BundleName"));
+
+        Make<VNManager>(null, "m_PopupScreens", new GameObject[0]);
+        GameUtility.GetGamePlayer().currentChapter = 4;
+        CanvasGroup contents = shop.transform.parent.GetComponent<CanvasGroup>();
+        VNIAPLoadingScript.OnPurchaseEnd();
+        Run(0.5f);
+        Assert.Equal(0.5f, contents.alpha, 1);
+        Run(0.6f);
+        Assert.Equal(5, GameUtility.GetGamePlayer().currentChapter);
+        Assert.Equal("VNScene", StandIn.LoadedScene);
+        Assert.True(shop == null);
+    }
+
+    private static PromotionalBannerController Banner(Text[] texts)
+    {
+        return Make<PromotionalBannerController>(null, "m_Price", texts[0], "m_OriginalPrice", texts[1], "m_Discount", texts[2], "m_Timer", texts[3]);
+    }
+
+    [Fact]
+    public void BannerShowsTheSaleUntilItEndsOrCloses()
+    {
+        Text[] texts = { Make<Text>(), Make<Text>(), Make<Text>(), Make<Text>() };
+        GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(86400 - 600);
+        PromotionalBannerController banner = Banner(texts);
+        StandIn.Step(0.02f);
+        StandIn.Step(0.02f);
+        Assert.Equal("$11.66 $17.94 -35%*", texts[0].text + " " + texts[1].text + " " + texts[2].text);
+        Assert.StartsWith("00:", texts[3].text);
+        StandIn.Step(1000f);
+        Assert.False(banner.gameObject.activeSelf);
+
+        bool called = false;
+        banner = Banner(texts);
+        banner.AddCallback(p => called = true);
+        banner.Close();
+        Assert.True(called);
+        Assert.True(banner == null);
+
+        GameObject notification = new GameObject("ShopNotification");
+        Make<SceneStarter>(null, "mainMenuController", Make<MainMenuController>(null, "m_ShopNotification", notification));
+        banner = Banner(texts);
+        VNIAPLoadingScript.OnPurchaseEnd();
+        Assert.False(notification.activeSelf);
+        Assert.False(banner.gameObject.activeSelf);
+    }
+}
