@@ -1,7 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
 using ObriTro;
+using UnityEngine;
 
 public static class GameUtility
 {
+    private static readonly Dictionary<string, object> data = new Dictionary<string, object>();
+
+    /// <summary>
+    /// The game's XML data file of that name, read once.
+    /// </summary>
+    private static T GetData<T>(string name)
+    {
+        object loaded;
+        if (!data.TryGetValue(name, out loaded))
+        {
+            TextAsset file = Service.Get<AssetService>().GetRegularAsset<TextAsset>("xmlfiles", name);
+            data[name] = loaded = new XmlSerializer(typeof(T)).Deserialize(new StringReader(file.text));
+        }
+        return (T)loaded;
+    }
+
+    public static VNJournalData GetJournalData()
+    {
+        return GetData<VNJournalData>("journal");
+    }
+
+    public static VNRelationshipChartData GetRelationshipData()
+    {
+        return GetData<VNRelationshipChartData>("relationships");
+    }
+
     public static GameData GetGameData()
     {
         return Service.Get<GameStateManager>().gameData;
