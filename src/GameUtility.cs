@@ -9,17 +9,42 @@ public static class GameUtility
     private static readonly Dictionary<string, object> data = new Dictionary<string, object>();
 
     /// <summary>
-    /// The game's XML data file of that name, read once.
+    /// The game's XML data file of that name, read once; null when there is no such file.
     /// </summary>
-    private static T GetData<T>(string name)
+    private static T GetData<T>(string name) where T : class
     {
         object loaded;
         if (!data.TryGetValue(name, out loaded))
         {
             TextAsset file = Service.Get<AssetService>().GetRegularAsset<TextAsset>("xmlfiles", name);
-            data[name] = loaded = new XmlSerializer(typeof(T)).Deserialize(new StringReader(file.text));
+            data[name] = loaded = file == null ? null : new XmlSerializer(typeof(T)).Deserialize(new StringReader(file.text));
         }
         return (T)loaded;
+    }
+
+    public static VNGalleryData GetGalleryData()
+    {
+        return GetData<VNGalleryData>("gallery");
+    }
+
+    public static VNEndingsData GetEndingsData()
+    {
+        return GetData<VNEndingsData>("endings");
+    }
+
+    public static VNAchievementsData GetAchivementsData()
+    {
+        return GetData<VNAchievementsData>("achievements");
+    }
+
+    public static VNBranchTreeData GetBranchTreeData(int chapter)
+    {
+        return GetData<VNBranchTreeData>("branchtree" + chapter);
+    }
+
+    public static VNMusicData GetMusicData()
+    {
+        return GetData<VNMusicData>("music");
     }
 
     public static VNJournalData GetJournalData()

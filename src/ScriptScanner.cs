@@ -78,12 +78,11 @@ public class ScriptScanner : MonoBehaviour
             return;
         }
 
-        // The file after 'to' is also loaded before the loop ends, so it must exist.
         for (int i = from; ; i++)
         {
-            LoadStageData(i);
             if (i <= to)
             {
+                LoadStageData(i);
                 AddToList(m_currentStageData.ChapterName, m_currentStageData.Background, Type.BG);
 
                 for (int j = 0; j < m_currentStageData.items.Length; j++)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityExtensions;
 
 namespace ObriTro
@@ -89,6 +90,48 @@ namespace ObriTro
         public VNDLCDownloadScript ShowDLCDownloadCanvas()
         {
             return Instantiate(Resources.Load<GameObject>("Popups/DLCDownloadCanvas")).GetComponent<VNDLCDownloadScript>();
+        }
+
+        /// <summary>
+        /// The gallery picture at its offset; the popup's view named after the action, if any,
+        /// plays it.
+        /// </summary>
+        public void ShowGalleryFullScreen(string path, float x, float y, string action, VNGalleryItem.VNGalleryItemType type)
+        {
+            Image image = ShowImage("GalleryFullScreenCanvas", Service.Get<AssetService>().GetSharedAsset("Gallery/" + path));
+            ((RectTransform)image.transform).anchoredPosition = new Vector2(x, y);
+            Transform actionView = image.transform.parent.Find(action);
+            if (actionView != null)
+            {
+                actionView.gameObject.SetActive(true);
+            }
+        }
+
+        public void ShowGalleryFocusObjectFullScreen(string path)
+        {
+            ShowImage("GalleryFocusObjectCanvas", Service.Get<AssetService>().GetSharedAsset("Gallery/" + path));
+        }
+
+        public void ShowExtrasEpilogue(VNEndingsItems ending)
+        {
+            Image image = ShowImage("ExtrasEpilogueCanvas", Service.Get<AssetService>().GetRegularAsset<Sprite>("cgepilogue", ending.GetAssetName()));
+            image.transform.parent.GetComponentInChildren<Text>().text = ending.EndingName;
+        }
+
+        /// <summary>
+        /// The chandelier is silent while the trailer is open.
+        /// </summary>
+        public void ShowTrailerFullScreen(RotationPingPongScript chandelier)
+        {
+            chandelier.ToggleSound();
+            m_OnClose[Show("TrailerCanvas")] = param => chandelier.ToggleSound();
+        }
+
+        private Image ShowImage(string popup, Sprite sprite)
+        {
+            Image image = Show(popup).GetComponentInChildren<Image>();
+            image.sprite = sprite;
+            return image;
         }
 
         public void CloseTopestPopup()

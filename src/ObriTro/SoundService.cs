@@ -1,4 +1,6 @@
+using System.Collections;
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace ObriTro
@@ -50,19 +52,31 @@ namespace ObriTro
 
         /// <summary>
         /// Plays the file named asset (any extension) from the MusicRoom folder beside the data
-        /// folder, and calls back true; calls back false when there is no such file.
+        /// folder, and calls back true once it is read, on a later frame; calls back false when
+        /// there is no such file.
         /// </summary>
         public void PlaySong(string asset, BELRENEXAction callback)
+        {
+            StartCoroutine(LoadSong(asset, callback));
+        }
+
+        private IEnumerator LoadSong(string asset, BELRENEXAction callback)
         {
             string folder = Path.Combine(Path.GetDirectoryName(Application.dataPath), "MusicRoom");
             string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, asset + ".*") : new string[0];
             if (files.Length == 0)
             {
+                yield return null;
                 callback(false);
-                return;
+                yield break;
             }
-            long bytes = new FileInfo(files[0]).Length;
-            PlayMusic(asset, AudioClip.Create(asset, (int)(bytes / 4), 2, 44100, true));
+            Task<byte[]> read = File.ReadAllBytesAsync(files[0]);
+            do
+            {
+                yield return null;
+            }
+            while (!read.IsCompleted);
+            PlayMusic(asset, AudioClip.Create(asset, read.Result.Length / 4, 2, 44100, true));
             callback(true);
         }
 

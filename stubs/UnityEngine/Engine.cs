@@ -123,12 +123,10 @@ namespace UnityEngine
     public class Sprite : Object { }
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-
-        /// <summary>A clip of that length; its samples are not kept, as audio plays nothing here.</summary>
+        /// <summary>A clip of that name; its samples are not kept, as audio plays nothing here.</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples };
+            return new AudioClip { name = name };
         }
     }
 
