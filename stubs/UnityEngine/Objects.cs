@@ -147,7 +147,7 @@ namespace UnityEngine
                 if (m_Enabled == value) return;
                 m_Enabled = value;
                 if (gameObject != null && gameObject.activeInHierarchy)
-                    StandIn.Send(this, value ? "OnEnable" : "OnDisable");
+                    StandIn.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
 
