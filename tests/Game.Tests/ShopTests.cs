@@ -71,13 +71,13 @@ public class ShopTests : SceneTest
     [Fact]
     public void ShopSaleShowsItsTimerAndFallsBackAtZero()
     {
-        GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(86400 - 3600);
+        GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(86400 - 1800);
         ShopItem bundle = Bundle(ShowShop());
         StandIn.Step(0.02f);
         Assert.Equal("-35% $11.66", bundle.DiscountText.text + " " + bundle.PriceText.text);
         Assert.True(bundle.TimePanel.activeSelf);
         Assert.StartsWith("00:", bundle.TimerText.text);
-        StandIn.Step(3900f);
+        StandIn.Step(2100f);
         StandIn.Step(0.02f);
         Assert.Equal("-20% $14.35", bundle.DiscountText.text + " " + bundle.PriceText.text);
         Assert.False(bundle.TimePanel.activeSelf);
