@@ -106,7 +106,7 @@ public class CollectionTests : SceneTest
 
     private static bool Chimes(RotationPingPongScript chandelier)
     {
-        return (bool)typeof(RotationPingPongScript).GetField("isPlaySound", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chandelier);
+        return Get<bool>(chandelier, "isPlaySound");
     }
 
     [Fact]

@@ -4,13 +4,6 @@ using UnityEngine;
 
 public class PurchaseTests : SceneTest
 {
-    public override void Dispose()
-    {
-        base.Dispose();
-        IAPService.OnPurchaseFailed = null;
-        VNIAPLoadingScript.OnPurchaseEnd = null;
-    }
-
     [Fact]
     public void UnpaidPurchaseFailsAndAPaidOneLeavesItsReceiptAndOpensTheLoadingPopup()
     {

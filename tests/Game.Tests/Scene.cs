@@ -10,7 +10,13 @@ public abstract class SceneTest : IDisposable
 {
     protected SceneTest() { StandIn.Reset(); }
 
-    public virtual void Dispose() { StandIn.Reset(); }
+    /// <summary>Drops the scene, and the game's static handlers that a test set itself.</summary>
+    public void Dispose()
+    {
+        StandIn.Reset();
+        IAPService.OnPurchaseFailed = null;
+        VNIAPLoadingScript.OnPurchaseEnd = null;
+    }
 
     /// <summary>A scene object under parent, with a component of type T whose serialized fields are set
     /// before it wakes: the object is built inactive, then switched on.</summary>
@@ -38,6 +44,12 @@ public abstract class SceneTest : IDisposable
     protected static void Set(object target, params object[] fields)
     {
         for (int i = 0; i < fields.Length; i += 2) StandIn.SetField(target, (string)fields[i], fields[i + 1]);
+    }
+
+    /// <summary>A serialized or private field's value, as the host's inspector shows it.</summary>
+    protected static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
     }
 
     protected static GameObject Child(Transform parent, string name = "child")

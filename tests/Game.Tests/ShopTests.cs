@@ -5,12 +5,6 @@ using UnityEngine.UI;
 
 public class ShopTests : SceneTest
 {
-    public override void Dispose()
-    {
-        base.Dispose();
-        VNIAPLoadingScript.OnPurchaseEnd = null;
-    }
-
     private static string SaleStartedSecondsAgo(double seconds)
     {
         return ((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - seconds).ToString(System.Globalization.CultureInfo.InvariantCulture);
@@ -38,8 +32,8 @@ public class ShopTests : SceneTest
         return GameObject.Find("ShopCanvas(Clone)").GetComponent<ShopController>();
     }
 
-    private static ShopItem Bundle(ShopController shop) { return (ShopItem)typeof(ShopController).GetField("bundleItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop); }
-    private static ShopItem[] Items(ShopController shop) { return (ShopItem[])typeof(ShopController).GetField("shopItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop); }
+    private static ShopItem Bundle(ShopController shop) { return Get<ShopItem>(shop, "bundleItem"); }
+    private static ShopItem[] Items(ShopController shop) { return Get<ShopItem[]>(shop, "shopItems"); }
 
     [Fact]
     public void ShopOffersTheBundleThatFitsWhatIsOwned()
@@ -135,7 +129,7 @@ public class ShopTests : SceneTest
     private static string Shown(EndChapterShopController shop, params string[] texts)
     {
         string shown = "";
-        foreach (string text in texts) shown += ((Text)typeof(EndChapterShopController).GetField(text, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop)).text + "|";
+        foreach (string text in texts) shown += Get<Text>(shop, text).text + "|";
         return shown;
     }
 
