@@ -250,9 +250,9 @@ public class JournalController : MonoBehaviour {
 					break;
                 
             case (JournalSections.Profiles):
-					m_CurrentProfile = 0;
+					m_CurrentProfile = -1;
 					m_JournalSectionControls[_WhichSection].GetComponent<JournalDefaultButtonScript>().ToggleDefault();
-					OpenProfile (m_CurrentProfile);
+					OpenProfile (0);
 					break;
 			}
             // Recorded after the switch, so the open methods above still see the previous section.
@@ -428,8 +428,8 @@ public class JournalController : MonoBehaviour {
 		rightPage = 1;
 		MinUnlockedChecker();
 
-		// Reselecting the open profile does nothing, which is why LoadJournalSection's reset to 0
-		// alone does not rebuild profile 0.
+		// Reselecting the open profile does nothing; LoadJournalSection resets it to -1 so that
+		// profile 0 opens.
 		if (_WhoseProfile != m_CurrentProfile && !m_isTransitioning)
 		{
 			//Update our profile flag

@@ -31,12 +31,12 @@ public class JournalTests : SceneTest
     {
         GamePlayer player = GameUtility.GetGamePlayer();
         foreach (int id in new[] { 1, 2 }) player.journalEntries.Add(new JournalEntry { category = 1, id = id });
-        for (int id = 1; id <= 7; id++) player.journalEntries.Add(new JournalEntry { category = 2, id = id });
-        player.journalEntries.Add(new JournalEntry { category = 3, id = 1 });
+        for (int id = 1; id <= 6; id++) player.journalEntries.Add(new JournalEntry { category = 2, id = id });
+        foreach (int id in new[] { 0, 1 }) player.journalEntries.Add(new JournalEntry { category = 3, id = id });
 
         CanvasGroup panel = Faded(Make<CanvasGroup>());
         Transform left = Child(panel.transform, "Left").transform, right = Child(panel.transform, "Right").transform;
-        GameObject[] controls = Objects(3), sequence = Objects(2), sectionNew = Objects(3), timelineNew = Objects(3);
+        GameObject[] controls = Objects(3), sequence = Objects(2), sectionNew = Objects(3), timelineNew = Objects(17);
         foreach (GameObject control in controls) Faded(Add<JournalDefaultButtonScript>(control, "toggleDefault", Make<Toggle>(control.transform)));
         JournalTimelineHeader header = Make<JournalTimelineHeader>();
         Text title = Make<Text>(header.transform), month = Make<Text>(header.transform), day = Make<Text>(header.transform);
@@ -86,9 +86,13 @@ public class JournalTests : SceneTest
         Assert.EndsWith("|Room 4 of the mansion.|Room 5 of the mansion.|Room 6 of the mansion.", Texts(right));
 
         journal.LoadJournalSection(2);
+        Assert.Equal("Isabella Santos|About Isabella.|What Isabella keeps hidden.", Texts(left));
         journal.OpenProfile(1);
         Assert.Equal("Hannah Wright|About Hannah.|What Hannah keeps hidden.", Texts(left));
         Assert.Equal("hannah", left.GetComponentInChildren<Image>().sprite.name);
+        journal.LoadJournalSection(0);
+        journal.OpenTimeline(16);
+        Assert.Equal("Undiscovered journal entry...", Texts(left));
 
         PopupScreens(panel.gameObject, new GameObject("chart"));
         journal.CloseJournal();
