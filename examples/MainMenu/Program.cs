@@ -19,24 +19,41 @@ public static class Program
         return component;
     }
 
+    private static MainMenuController menu;
+    private static GameObject gallery, extras;
+
+    /// <summary>The main menu scene, as the host builds it when the game starts and whenever a scene loads.</summary>
+    private static Text BuildMainMenu()
+    {
+        gallery = new GameObject("Gallery");
+        extras = new GameObject("Extras");
+        gallery.SetActive(false);
+        extras.SetActive(false);
+        GameObject cat = new GameObject("Cat");
+        MeshRenderer catBody = cat.AddComponent<MeshRenderer>();
+        RunningCatScript runningCat = Add<RunningCatScript>(cat, "m_MeshRenderer", catBody, "m_MoveSpeed", 1f);
+        Text version = new GameObject("Version").AddComponent<Text>();
+        menu = Add<MainMenuController>(new GameObject("MainMenu"), "m_VersionInfo", version,
+            "m_SoundToggle", new GameObject("SoundToggle").AddComponent<Toggle>());
+        Add<SceneStarter>(new GameObject("SceneStarter"), "mainMenuController", menu, "m_GalleryPanel", gallery,
+            "m_ExtrasPanel", extras, "m_RunningCat", runningCat);
+        return version;
+    }
+
     public static void Main()
     {
-        StandIn.SceneLoader = scene => Console.WriteLine("  scene loaded: " + scene);
+        // The VN scene is not part of this project: after a scene loads, the player is back at the menu.
+        StandIn.SceneLoader = scene =>
+        {
+            Console.WriteLine("  scene loaded: " + scene);
+            BuildMainMenu();
+        };
         new GameObject("SaveButton").transform.SetParent(StandIn.Prefab("Popups/SaveLoadCanvas").transform);
         StandIn.Prefab("Popups/OptionsCanvas");
         StandIn.Prefab("Popups/ShopCanvas");
         Add<VNDLCDownloadScript>(StandIn.Prefab("Popups/DLCDownloadCanvas"));
 
-        GameObject gallery = new GameObject("Gallery"), extras = new GameObject("Extras"), cat = new GameObject("Cat");
-        gallery.SetActive(false);
-        extras.SetActive(false);
-        MeshRenderer catBody = cat.AddComponent<MeshRenderer>();
-        RunningCatScript runningCat = Add<RunningCatScript>(cat, "m_MeshRenderer", catBody, "m_MoveSpeed", 1f);
-        Text version = new GameObject("Version").AddComponent<Text>();
-        MainMenuController menu = Add<MainMenuController>(new GameObject("MainMenu"), "m_VersionInfo", version,
-            "m_SoundToggle", new GameObject("SoundToggle").AddComponent<Toggle>());
-        Add<SceneStarter>(new GameObject("SceneStarter"), "mainMenuController", menu, "m_GalleryPanel", gallery,
-            "m_ExtrasPanel", extras, "m_RunningCat", runningCat);
+        Text version = BuildMainMenu();
         StandIn.Step(0.02f);
         Console.WriteLine("Main menu " + version.text);
         Console.WriteLine("Buttons: 0 continue, 1 new game, 2 save/load, 3 options, 4 gallery, 5 extras, 6 shop, 7 exit; s toggles the sound.");

@@ -67,6 +67,14 @@ namespace ObriTro
         }
 
         /// <summary>
+        /// The chapter's title over the scene; it closes itself once it has faded out, then calls back.
+        /// </summary>
+        public void ShowInGameTitleCanvas(string text, string subText, BELRENEXAction callback)
+        {
+            Show("InGameTitleCanvas").GetComponent<VNInGameTitleScript>().Init(text, subText, callback);
+        }
+
+        /// <summary>
         /// Sends the store's unprocessed receipts to the game's server while its Waiting view shows.
         /// </summary>
         public void ShowIAPLoadingCanvas()

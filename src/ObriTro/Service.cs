@@ -4,9 +4,8 @@ using UnityEngine;
 namespace ObriTro
 {
     /// <summary>
-    /// The game's services, one shared instance of each, as components of one "Services" object in
-    /// the scene: the first Get of a service makes it, and a service whose object went with its scene
-    /// is made again.
+    /// The game's services, one shared instance of each, as components of one "Services" object that
+    /// outlives scene loads: the first Get of a service makes it.
     /// </summary>
     public class Service
     {
@@ -17,6 +16,7 @@ namespace ObriTro
             if (root == null)
             {
                 root = new GameObject("Services");
+                Object.DontDestroyOnLoad(root);
             }
             T service = root.GetComponent<T>();
             return service != null ? service : root.AddComponent<T>();

@@ -216,8 +216,11 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
+        /// <summary>Destroys the old scene's root objects, all but those kept on load, then has the host build the new one.</summary>
         public static void LoadScene(string sceneName)
         {
+            foreach (GameObject o in StandIn.objects.ToArray())
+                if (!o.kept && o.transform.parent == null) Object.Destroy(o);
             StandIn.LoadedScene = sceneName;
             StandIn.SceneLoader?.Invoke(sceneName);
         }

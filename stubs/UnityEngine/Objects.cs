@@ -28,6 +28,12 @@ namespace UnityEngine
             StandIn.Destroy(obj);
         }
 
+        /// <summary>The object outlives the scene loads that destroy the rest of its scene.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            (target is Component c ? c.gameObject : (GameObject)target).kept = true;
+        }
+
         // As in the engine, a destroyed object compares equal to null.
         public static bool operator ==(Object a, Object b)
         {
@@ -45,7 +51,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool m_ActiveSelf = true, isAsset;
+        internal bool m_ActiveSelf = true, isAsset, kept;
 
         public GameObject() : this("New Game Object") { }
 

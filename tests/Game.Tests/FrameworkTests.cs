@@ -109,13 +109,16 @@ public class FrameworkTests : SceneTest
     {
         StandIn.Prefab("Popups/OptionsCanvas");
         Service.Get<PopupService>().ShowOptionsCanvas();
-        CanvasGroup group = Make<CanvasGroup>();
-        TweenFade fade = Add<TweenFade>(group.gameObject, "m_Enabled", false);
-        VNInGameTitleScript title = Add<VNInGameTitleScript>(group.gameObject, "m_text", Make<Text>(), "m_subText", Make<Text>(),
+        GameObject prefab = StandIn.Prefab("Popups/InGameTitleCanvas");
+        Add<CanvasGroup>(prefab);
+        TweenFade fade = Add<TweenFade>(prefab, "m_Enabled", false);
+        VNInGameTitleScript title = Add<VNInGameTitleScript>(prefab, "m_text", Make<Text>(prefab.transform), "m_subText", Make<Text>(prefab.transform),
             "m_waitTimeTillFade", 1f, "m_fadeScript", fade);
         UnityEventTools.AddVoidPersistentListener(fade.onFadeEnd, title.OnFadeComplete);
         object[] result = null;
-        title.Init("Chapter 2", "Hannah", p => result = p);
+        Service.Get<PopupService>().ShowInGameTitleCanvas("Chapter 2", "Hannah", p => result = p);
+        CanvasGroup group = GameObject.Find("InGameTitleCanvas(Clone)").GetComponent<CanvasGroup>();
+        Assert.Equal("Chapter 2", group.GetComponentInChildren<Text>().text);
 
         Run(0.25f);
         Assert.Equal(0.5f, group.alpha, 2);
@@ -123,9 +126,9 @@ public class FrameworkTests : SceneTest
         Assert.Equal(1f, group.alpha);
         Assert.Null(result);
         Run(0.5f);
-        Assert.Equal(0f, group.alpha);
         Assert.Equal(new object[] { true, "showingametitle" }, result);
-        Assert.Null(GameObject.Find("OptionsCanvas(Clone)"));
+        Assert.Null(GameObject.Find("InGameTitleCanvas(Clone)"));
+        Assert.NotNull(GameObject.Find("OptionsCanvas(Clone)"));
     }
 
     [Fact]

@@ -38,11 +38,16 @@ public class StartTests : SceneTest
         StandIn.Step(0.02f);
         Assert.Equal("V 1.0.0 (STEAM)(P7)", version.text);
 
-        SaveSlot(GameConstants.GAME_AUTOSAVE_SAVE_SLOT, 3);
-        menu.OnButtonClick(0);
-        Assert.Equal(3, GameUtility.GetGamePlayer().currentChapter);
-        Assert.True(GameUtility.GetGamePlayer().isLoadGame);
-        Assert.Equal("VNScene", StandIn.LoadedScene);
+        GameServer server = StartServer(true);
+        GameUtility.GetGameData().unlockedChapters.AddRange(new[] { "2", "3" });
+        menu.OnUpdateClick();
+        RunUntil(() => File.Exists(VNDLCDownloadScript.ChapterFile(3)));
+        server.Stop();
+
+        Assert.Equal("scene", label.text);
+        menu.LocalizeUITexts();
+        Assert.Equal("Hannah", label.text);
+
         menu.OnButtonClick(1);
         Assert.Contains("gimmickcatSFX", StandIn.Played);
         menu.OnButtonClick(2);
@@ -57,7 +62,7 @@ public class StartTests : SceneTest
         Assert.NotNull(GameObject.Find("ShopCanvas(Clone)"));
         menu.OnButtonClick(7);
         Assert.True(StandIn.Quit);
-        Assert.Equal(8, StandIn.Played.FindAll(s => s == "MouseButtonClick").Count);
+        Assert.Equal(7, StandIn.Played.FindAll(s => s == "MouseButtonClick").Count);
 
         Service.Get<PopupService>().CloseAllPopups();
         menu.Interactable = false;
@@ -66,17 +71,14 @@ public class StartTests : SceneTest
         menu.Interactable = true;
         menu.OnSoundToggleClick();
         menu.OnButtonClick(3);
-        Assert.Equal(8, StandIn.Played.FindAll(s => s == "MouseButtonClick").Count);
+        Assert.Equal(7, StandIn.Played.FindAll(s => s == "MouseButtonClick").Count);
 
-        GameServer server = StartServer(true);
-        GameUtility.GetGameData().unlockedChapters.AddRange(new[] { "2", "3" });
-        menu.OnUpdateClick();
-        RunUntil(() => File.Exists(VNDLCDownloadScript.ChapterFile(3)));
-        server.Stop();
-
-        Assert.Equal("scene", label.text);
-        menu.LocalizeUITexts();
-        Assert.Equal("Hannah", label.text);
+        SaveSlot(GameConstants.GAME_AUTOSAVE_SAVE_SLOT, 3);
+        menu.OnButtonClick(0);
+        Assert.True(menu == null && label == null);
+        Assert.Equal(3, GameUtility.GetGamePlayer().currentChapter);
+        Assert.True(GameUtility.GetGamePlayer().isLoadGame);
+        Assert.Equal("VNScene", StandIn.LoadedScene);
     }
 
     [Fact]
@@ -161,12 +163,7 @@ public class StartTests : SceneTest
     public void GameOverContinuesFromTheCheckpointOrAsksBeforeQuitting()
     {
         ConfirmationPrefab();
-        Button continueButton = Make<Button>(), quitButton = Make<Button>();
-        CanvasGroup group = Make<CanvasGroup>();
-        Add<TweenFade>(group.gameObject, "m_Enabled", false);
-        VNGameOverScript gameOver = Add<VNGameOverScript>(group.gameObject, "m_continueButton", continueButton.gameObject, "m_quitButton", quitButton.gameObject);
-        StandIn.Step(0.02f);
-        gameOver.Init();
+        CanvasGroup group = GameOver(out Button continueButton, out Button quitButton);
         Run(0.5f);
         Assert.Equal(1f, group.alpha);
 
@@ -178,6 +175,7 @@ public class StartTests : SceneTest
         Assert.Equal("quicktimefailedchoice", StandIn.AnalyticsEvents[0].Key);
         Assert.Equal("Continue", StandIn.AnalyticsEvents[0].Value["Choice"]);
 
+        GameOver(out continueButton, out quitButton);
         quitButton.OnPointerClick(null);
         Assert.Equal("Quit to the main menu?", Message("ConfirmationCanvas"));
         Popup().Cancel();
@@ -186,5 +184,18 @@ public class StartTests : SceneTest
         quitButton.OnPointerClick(null);
         Popup().Yes();
         Assert.Equal("StartScene", StandIn.LoadedScene);
+    }
+
+    /// <summary>The game over screen of the VN scene, faded in.</summary>
+    private static CanvasGroup GameOver(out Button continueButton, out Button quitButton)
+    {
+        continueButton = Make<Button>();
+        quitButton = Make<Button>();
+        CanvasGroup group = Make<CanvasGroup>();
+        Add<TweenFade>(group.gameObject, "m_Enabled", false);
+        VNGameOverScript gameOver = Add<VNGameOverScript>(group.gameObject, "m_continueButton", continueButton.gameObject, "m_quitButton", quitButton.gameObject);
+        StandIn.Step(0.02f);
+        gameOver.Init();
+        return group;
     }
 }
