@@ -31,15 +31,16 @@ public class VNManager : MonoBehaviour
     public static VNManager Instance;
 
     /// <summary>
-    /// The name of each chapter from the first: the prologue, then the chapter's character.
+    /// The name of each chapter from the first: the prologue, the chapter's character, then the epilogue.
     /// </summary>
-    private static readonly string[] chapterNames = { "Prologue", "Hannah", "Zachary", "Marianne", "Rebecca", "Ashton", "Luke" };
+    private static readonly string[] chapterNames = { "Prologue", "Hannah", "Zachary", "Marianne", "Rebecca", "Ashton", "Luke", "Epilogue" };
 
     public bool m_NewJournalFound;
     public bool m_NewRelationshipFound;
     public VNSideBarScript vnSideBarScript;
 
     [SerializeField] private GameObject[] m_PopupScreens;
+    [SerializeField] private EndChapterShopController m_EndChapterShop;
 
     public string CurrentChapterName
     {
@@ -62,8 +63,18 @@ public class VNManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays the next chapter, or, while the store sells it (2 to 7) and it is locked, shows its
+    /// end-of-chapter offer and stays in this chapter.
+    /// </summary>
     public void handleNextChapter()
     {
+        int next = GameUtility.GetGamePlayer().currentChapter + 1;
+        if (next >= 2 && next <= 7 && !GameUtility.GetGameData().isDLCUnlocked(next.ToString()))
+        {
+            Instantiate(m_EndChapterShop).Init(next.ToString());
+            return;
+        }
         GameUtility.GetGamePlayer().currentChapter++;
         Service.Get<SceneService>().VNSceneScreen();
     }

@@ -75,10 +75,15 @@ namespace ObriTro
         }
 
         /// <summary>
-        /// Sends the store's unprocessed receipts to the game's server while its Waiting view shows.
+        /// Sends the store's unprocessed receipts to the game's server while its Waiting view shows;
+        /// one that is open already goes on to the receipts that came meanwhile.
         /// </summary>
         public void ShowIAPLoadingCanvas()
         {
+            if (m_IAPLoading != null)
+            {
+                return;
+            }
             m_IAPLoading = Show("IAPLoadingCanvas");
             m_IAPLoading.GetComponent<VNIAPLoadingScript>().Init();
         }

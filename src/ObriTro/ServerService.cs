@@ -11,7 +11,8 @@ namespace ObriTro
     /// <summary>
     /// Talks HTTP to the game's server at the address in the game's settings. Each call posts its
     /// request as JSON, with the session token, and hands the server's HttpResponse to the callback
-    /// on the game's own frame; a server that cannot be reached answers CONNECTION_ERROR.
+    /// on the game's own frame; a server that cannot be reached answers CONNECTION_ERROR. A session the
+    /// server no longer knows is dropped, so the next request asks for a new one.
     /// </summary>
     public class ServerService : MonoBehaviour
     {
@@ -60,6 +61,10 @@ namespace ObriTro
             else
             {
                 response = JsonReader.Deserialize<HttpResponse>(exchange.Result);
+            }
+            if (response.status_data.status_no == StatusCode.INVALID_SESSION)
+            {
+                GameUtility.GetGameStateManager().m_GB_DEFAULT.session_token = null;
             }
             callback(response);
         }

@@ -159,5 +159,10 @@ public class JournalTests : SceneTest
         StandIn.Step(0.02f);
         Assert.Equal("body0", body.sprite.name);
         Assert.False(arrows[0].activeSelf || arrows[1].activeSelf);
+
+        player.currentChapter = 8;
+        Chart(out bars, out body, out buttons, out arrows);
+        StandIn.Step(0.02f);
+        Assert.Equal("body6", body.sprite.name);
     }
 }

@@ -84,9 +84,20 @@ public class PurchaseTests : SceneTest
     public void DownloadFetchesEachUnlockedChapterOnceAndAgainOnUpdate()
     {
         PurchasePrefabs();
-        GameServer server = StartServer(true);
         GameUtility.GetGameData().unlockedChapters.AddRange(new[] { "2", "3", "5" });
+        StandIn.InternetReachability = NetworkReachability.NotReachable;
         Service.Get<PopupService>().ShowDLCDownloadCanvas().Init(4, false);
+        StandIn.Step(0.02f);
+        Assert.Equal("No internet connection. Please try again.", Message("NotificationCanvas"));
+        StandIn.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        int port = SetFreeServerPort();
+        Popup("NotificationCanvas").Yes();
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        Assert.Equal("Something went wrong. Please try again.", Message("NotificationCanvas"));
+        Assert.NotNull(GameObject.Find("DLCDownloadCanvas(Clone)"));
+        GameServer server = new GameServer(port, true);
+        server.Start();
+        Popup("NotificationCanvas").Yes();
         RunUntil(() => GameObject.Find("DLCDownloadCanvas(Clone)") == null);
         Assert.Equal("<VNChapter number=\"3\" />", File.ReadAllText(VNDLCDownloadScript.ChapterFile(3)));
         Assert.True(File.Exists(VNDLCDownloadScript.ChapterFile(2)));

@@ -98,32 +98,49 @@ public class ShopTests : SceneTest
         Assert.Equal("PURCHASED", Items(shop)[0].PriceText.text);
         Assert.Equal("$2.99", Items(shop)[1].PriceText.text);
         Assert.False(notification.activeSelf);
+        StandIn.ApprovedPurchases.Add("chap3");
+        Items(shop)[1].OnClick();
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        Popup("NotificationCanvas").Yes();
+        Popup().Cancel();
 
+        GameUtility.GetGameData().unlockedChapters.Clear();
         shop.RestorePurchase();
         StandIn.Step(0.02f);
         Assert.Equal("chap2", GameUtility.GetGameData().GetUnprocessedReceipt().productid);
         RunUntil(() => Popup("NotificationCanvas") != null);
         server.Stop();
+        Assert.Equal(new[] { "2", "3" }, GameUtility.GetGameData().unlockedChapters);
+        Assert.Null(GameUtility.GetGameData().GetUnprocessedReceipt());
         Popup("NotificationCanvas").Yes();
         Popup().Cancel();
+        Assert.Null(GameObject.Find("IAPLoadingCanvas(Clone)"));
 
         shop.Close();
         Assert.Null(GameObject.Find("ShopCanvas(Clone)"));
         Assert.Equal("MouseButtonClick", StandIn.Played[StandIn.Played.Count - 1]);
     }
 
-    private static EndChapterShopController EndShop(params Text[] labels)
+    /// <summary>The end-of-chapter offer's prefab: the offer on its root, its contents fading under it.</summary>
+    private static EndChapterShopController EndShop()
     {
-        CanvasGroup contents = Make<CanvasGroup>();
+        GameObject prefab = StandIn.Prefab("EndChapterShop");
+        CanvasGroup contents = Make<CanvasGroup>(prefab.transform);
         Add<TweenFade>(contents.gameObject, "m_Enabled", false);
-        EndChapterShopController shop = Make<EndChapterShopController>(contents.transform, "m_Contents", contents.GetComponent<TweenFade>(),
-            "m_Chapters", labels, "m_CharacterSprites", new Sprite[6], "m_BGSprites", new Sprite[2], "m_BundleArea", new GameObject("bundle"),
-            "m_ChapterDetailsRectTransform", contents.transform);
+        EndChapterShopController shop = Add<EndChapterShopController>(prefab, "m_Contents", contents.GetComponent<TweenFade>(),
+            "m_Chapters", new[] { Make<Text>(prefab.transform), Make<Text>(prefab.transform) }, "m_CharacterSprites", new Sprite[6], "m_BGSprites", new Sprite[2],
+            "m_BundleArea", Child(prefab.transform, "bundle"), "m_ChapterDetailsRectTransform", contents.transform);
         foreach (string view in new[] { "m_Ribbon", "m_TimeContainer" }) Set(shop, view, Child(shop.transform, view));
         foreach (string text in new[] { "m_DiscountText", "m_ChapterNumber", "m_ChapterName", "m_ChapterPrice", "m_BundleOriginalPrice", "m_BundleName", "m_BundlePrice", "m_Timer" })
             Set(shop, text, Make<Text>(shop.transform));
         Set(shop, "m_CharacterImage", Make<Image>(shop.transform), "m_Background", Make<Image>(shop.transform));
         return shop;
+    }
+
+    private static EndChapterShopController Offer()
+    {
+        GameObject offer = GameObject.Find("EndChapterShop(Clone)");
+        return offer == null ? null : offer.GetComponent<EndChapterShopController>();
     }
 
     private static string Shown(EndChapterShopController shop, params string[] texts)
@@ -136,12 +153,12 @@ public class ShopTests : SceneTest
     [Fact]
     public void EndOfChapterShopOffersTheChapterAndItsBundle()
     {
-        Text chapter2 = Make<Text>(), chapter3 = Make<Text>();
-        EndChapterShopController shop = EndShop(chapter2, chapter3);
+        EndChapterShopController shop = UnityEngine.Object.Instantiate(EndShop());
+        Text[] chapters = Get<Text[]>(shop, "m_Chapters");
         shop.Init("3");
         Assert.Equal("Chapter 3|Zachary|$2.99|Chapter 3 Onwards|$11.96|", Shown(shop, "m_ChapterNumber", "m_ChapterName", "m_ChapterPrice", "m_BundleName", "m_BundlePrice"));
-        Assert.Equal(0.549f, chapter2.color.r);
-        Assert.Equal(1f, chapter3.color.r);
+        Assert.Equal(0.549f, chapters[0].color.r);
+        Assert.Equal(1f, chapters[1].color.r);
 
         GameUtility.GetGameData().DiscountTimer = SaleStartedSecondsAgo(600);
         shop.Init("2");
@@ -149,27 +166,52 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void EndOfChapterShopRetriesWithoutInternetAndMovesOnAfterAPurchase()
+    public void ChapterEndOffersTheLockedChapterAndMovesOnOnlyOnceItIsBought()
     {
-        ConfirmationPrefab("NotificationCanvas");
-        EndChapterShopController shop = EndShop(Make<Text>(), Make<Text>());
+        PurchasePrefabs();
+        VNManager vn = Make<VNManager>(null, "m_PopupScreens", new GameObject[0], "m_EndChapterShop", EndShop());
+        GamePlayer player = GameUtility.GetGamePlayer();
+        player.currentChapter = 3;
         StandIn.InternetReachability = NetworkReachability.NotReachable;
-        shop.Init("4");
+        vn.handleNextChapter();
         Assert.Equal("No internet connection. Please try again.", Message("NotificationCanvas"));
         StandIn.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Popup("NotificationCanvas").Yes();
+        EndChapterShopController shop = Offer();
         Assert.Equal("Chapter 4|Marianne|Chapter 4 Onwards|", Shown(shop, "m_ChapterNumber", "m_ChapterName", "m_BundleName"));
+        Assert.Equal(3, player.currentChapter);
 
-        Make<VNManager>(null, "m_PopupScreens", new GameObject[0]);
-        GameUtility.GetGamePlayer().currentChapter = 4;
-        CanvasGroup contents = shop.transform.parent.GetComponent<CanvasGroup>();
-        VNIAPLoadingScript.OnPurchaseEnd();
+        int port = SetFreeServerPort();
+        GameServer server = new GameServer(port, false);
+        server.Start();
+        StandIn.ApprovedPurchases.Add("chap4");
+        shop.OnBuyChapterClick();
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        Popup("NotificationCanvas").Yes();
+        CanvasGroup contents = shop.GetComponentInChildren<CanvasGroup>();
         Run(0.5f);
         Assert.Equal(0.5f, contents.alpha, 1);
         Run(0.6f);
-        Assert.Equal(5, GameUtility.GetGamePlayer().currentChapter);
-        Assert.Equal("VNScene", StandIn.LoadedScene);
         Assert.True(shop == null);
+        Assert.Equal(3, player.currentChapter);
+        Assert.Equal("", StandIn.LoadedScene);
+        server.Stop();
+
+        server = new GameServer(port, true);
+        server.Start();
+        StandIn.ApprovedPurchases.Add("chap4");
+        Offer().OnBuyChapterClick();
+        RunUntil(() => Popup("NotificationCanvas") != null);
+        Assert.Equal("Something went wrong. Please try again.", Message("NotificationCanvas"));
+        Popup("NotificationCanvas").Yes();
+        RunUntil(() => Message("NotificationCanvas") == "Purchase successful!");
+        server.Stop();
+        Popup("NotificationCanvas").Yes();
+        Popup().Cancel();
+        Run(1.1f);
+        Assert.Equal(4, player.currentChapter);
+        Assert.Equal("VNScene", StandIn.LoadedScene);
+        Assert.Null(Offer());
     }
 
     private static PromotionalBannerController Banner(Text[] texts)
