@@ -95,8 +95,7 @@ public class PurchaseTests : SceneTest
         RunUntil(() => Popup("NotificationCanvas") != null);
         Assert.Equal("Something went wrong. Please try again.", Message("NotificationCanvas"));
         Assert.NotNull(GameObject.Find("DLCDownloadCanvas(Clone)"));
-        GameServer server = new GameServer(port, true);
-        server.Start();
+        GameServer server = StartServer(true, port);
         Popup("NotificationCanvas").Yes();
         RunUntil(() => GameObject.Find("DLCDownloadCanvas(Clone)") == null);
         Assert.Equal("<VNChapter number=\"3\" />", File.ReadAllText(VNDLCDownloadScript.ChapterFile(3)));

@@ -75,10 +75,11 @@ public abstract class SceneTest : IDisposable
         return popup == null ? null : popup.GetComponent<VNConfirmationScript>();
     }
 
-    /// <summary>The game server's stand-in on a free loopback port, set as the game's server address.</summary>
-    protected static GameServer StartServer(bool acceptReceipts)
+    /// <summary>The game server's stand-in on a free loopback port, set as the game's server address, or
+    /// on the given port, the address set before.</summary>
+    protected static GameServer StartServer(bool acceptReceipts, int port = 0)
     {
-        GameServer server = new GameServer(SetFreeServerPort(), acceptReceipts);
+        GameServer server = new GameServer(port == 0 ? SetFreeServerPort() : port, acceptReceipts);
         server.Start();
         return server;
     }

@@ -182,8 +182,7 @@ public class ShopTests : SceneTest
         Assert.Equal(3, player.currentChapter);
 
         int port = SetFreeServerPort();
-        GameServer server = new GameServer(port, false);
-        server.Start();
+        GameServer server = StartServer(false, port);
         StandIn.ApprovedPurchases.Add("chap4");
         shop.OnBuyChapterClick();
         RunUntil(() => Popup("NotificationCanvas") != null);
@@ -197,8 +196,7 @@ public class ShopTests : SceneTest
         Assert.Equal("", StandIn.LoadedScene);
         server.Stop();
 
-        server = new GameServer(port, true);
-        server.Start();
+        server = StartServer(true, port);
         StandIn.ApprovedPurchases.Add("chap4");
         Offer().OnBuyChapterClick();
         RunUntil(() => Popup("NotificationCanvas") != null);
