@@ -219,8 +219,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Destroys the old scene's root objects, all but those kept on load, then has the host build the new one.</summary>
         public static void LoadScene(string sceneName)
         {
-            foreach (GameObject o in StandIn.objects.ToArray())
-                if (!o.kept && o.transform.parent == null) Object.Destroy(o);
+            StandIn.DestroyRoots(true);
             StandIn.LoadedScene = sceneName;
             StandIn.SceneLoader?.Invoke(sceneName);
         }
