@@ -75,7 +75,7 @@ public class VNManager : MonoBehaviour
             Instantiate(m_EndChapterShop).Init(next.ToString());
             return;
         }
-        GameUtility.GetGamePlayer().currentChapter++;
+        GameUtility.GetGamePlayer().currentChapter = next;
         Service.Get<SceneService>().VNSceneScreen();
     }
 }
