@@ -82,8 +82,11 @@ public class MainMenuController : MonoBehaviour
         {
             if (GameUtility.GetGameData().playerKey != null)
             {
-                // m_VersionInfo is not null-checked here, unlike in Start.
-                m_VersionInfo.text += "(" + GameUtility.GetGameData().playerKey + ")";
+                // m_VersionInfo may be unassigned, as in Start.
+                if (m_VersionInfo != null)
+                {
+                    m_VersionInfo.text += "(" + GameUtility.GetGameData().playerKey + ")";
+                }
                 isPlayerKeyAddedToUi = true;
             }
         }
@@ -252,6 +255,7 @@ public class MainMenuController : MonoBehaviour
 
         foreach (var tempTextLocalizeObject in tempTextLocalizeObjects)
         {
+            tempTextLocalizeObject.enabled = false;
             tempTextLocalizeObject.enabled = true;
         }
     }

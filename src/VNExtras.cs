@@ -76,6 +76,7 @@ public class VNExtras : MonoBehaviour {
         if (_WhatSelected == VNExtrasList.Achievements || _WhatSelected == VNExtrasList.MusicRoom)
         {
             int _CurrentInt = 0;
+            m_ExtrasButtons[(int)m_CurrentSection].image.color = Color.white;
             m_CurrentSection = _WhatSelected;
 
             foreach (Button _btn in m_ExtrasButtons)

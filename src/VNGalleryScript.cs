@@ -133,16 +133,16 @@ public class VNGalleryScript : MonoBehaviour
                 string _actionID = string.Empty;
                 int _focusListRange = 0;
 
-                // Positions are stored as strings; float.Parse uses the current culture and throws
-                // on text it cannot read.
+                // Positions are stored as strings, with a dot whatever the player's culture; float.Parse
+                // throws on text it cannot read.
                 if(_galItem.posX != null)
                 {
-                    _GetX = float.Parse(_galItem.posX);
+                    _GetX = float.Parse(_galItem.posX, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (_galItem.posY != null)
                 {
-                    _GetY = float.Parse(_galItem.posY);
+                    _GetY = float.Parse(_galItem.posY, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (_galItem.BGAction != null)

@@ -101,8 +101,8 @@ public class VNIAPLoadingScript : MonoBehaviour
     private void OnSuccessOK(object[] param2)
     {
         Service.Get<PopupService>().ShowConfirmationCanvas(Service.Get<LocalizationService>().GetLocalizedText("downloadUnlockedContentMsg"),delegate(object[] param) {
-            Service.Get<PopupService>().ShowDLCDownloadCanvas().Init(GameUtility.GetGameData().GetHighestUnlockedChapter(),false);
             OnFinished(null);
+            Service.Get<PopupService>().ShowDLCDownloadCanvas().Init(GameUtility.GetGameData().GetHighestUnlockedChapter(),false);
         },delegate(object[] param) {
             OnFinished(null);
         });

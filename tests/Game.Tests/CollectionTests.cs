@@ -64,13 +64,16 @@ public class CollectionTests : SceneTest
         Assert.False(shown[0].transform.Find("padlock").gameObject.activeSelf);
         Assert.True(shown[1].transform.Find("padlock").gameObject.activeSelf);
 
-        selectors[2].GetComponent<VNGallerySelectorScript>().OnSelectorClicked();
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { selectors[2].GetComponent<VNGallerySelectorScript>().OnSelectorClicked(); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         shown = images.GetComponentsInChildren<VNGalleryImage>();
         Assert.Single(shown);
         shown[0].OnClick();
         Image full = GameObject.Find("GalleryFullScreenCanvas(Clone)").GetComponentInChildren<Image>();
         Assert.Equal("bg11a", full.sprite.name);
-        Assert.Equal(-120f, ((RectTransform)full.transform).anchoredPosition.x);
+        Assert.Equal(new Vector2(-120f, 40.5f), ((RectTransform)full.transform).anchoredPosition);
         Assert.True(full.transform.parent.Find("Rain").gameObject.activeSelf);
     }
 

@@ -27,6 +27,9 @@ public class StartTests : SceneTest
         MainMenuController menu = Make<MainMenuController>(null, "m_VersionInfo", version);
         Text label = Make<Text>(menu.transform, "m_Text", "scene");
         Add<LocalizeText>(label.gameObject, "key", "hannahText", "m_Enabled", false);
+        Text shown = Make<Text>(menu.transform, "m_Text", "scene");
+        Add<LocalizeText>(shown.gameObject, "key", "hannahText");
+        Make<MainMenuController>();
         Make<SceneStarter>(null, "mainMenuController", menu, "m_GalleryPanel", gallery, "m_ExtrasPanel", extras, "m_RunningCat", Cat());
         Child(StandIn.Prefab("Popups/SaveLoadCanvas").transform, "SaveButton");
         StandIn.Prefab("Popups/OptionsCanvas");
@@ -45,8 +48,10 @@ public class StartTests : SceneTest
         server.Stop();
 
         Assert.Equal("scene", label.text);
+        shown.text = "scene";
         menu.LocalizeUITexts();
         Assert.Equal("Hannah", label.text);
+        Assert.Equal("Hannah", shown.text);
 
         menu.OnButtonClick(1);
         Assert.Contains("gimmickcatSFX", StandIn.Played);
