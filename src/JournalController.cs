@@ -438,9 +438,6 @@ public class JournalController : MonoBehaviour {
 			//Play sound
 			ObriTro.Service.Get<SoundService>().PlayOneShot("MouseButtonClick");
 
-			//Finds profile according to our current profile flag
-			RelationshipControllerScript.CharactersList _characterProfile = (RelationshipControllerScript.CharactersList) _WhoseProfile;
-			
 			//Clear Journal Content
 			ClearJournalContentObjects();
 
@@ -820,12 +817,11 @@ public class JournalController : MonoBehaviour {
 	/// <param name="adjustVal">Adjust value.</param>
 	public void ResizeJournalContentRect(float adjustVal) {
 		// Only direct children of the canvas group get the new top offset.
-		RectTransform[] te = m_CanvasGroup.gameObject.GetComponentsInChildren<RectTransform> ();
+		RectTransform[] childRects = m_CanvasGroup.gameObject.GetComponentsInChildren<RectTransform> ();
 
-		foreach (RectTransform t in te) {
+		foreach (RectTransform t in childRects) {
 			if (t.gameObject.transform.parent == m_CanvasGroup.gameObject.transform) {
 				// Sets the top offset to adjustVal, e.g. 50 for EMansion, while keeping x.
-				t.offsetMax = new Vector2 (t.offsetMax.x, adjustVal);
 				t.offsetMax = new Vector2 (t.offsetMax.x, adjustVal);
 			}
 		}

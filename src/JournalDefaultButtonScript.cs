@@ -18,9 +18,9 @@ public class JournalDefaultButtonScript : MonoBehaviour {
 
 	public void ToggleDefault() {
 
-		Toggle[] tt = GetComponentsInChildren<Toggle>();
+		Toggle[] toggles = GetComponentsInChildren<Toggle>();
 
-		foreach (var item in tt) {
+		foreach (var item in toggles) {
 			item.isOn = false;
 		}
 		// Set after clearing all, so the default ends up on even if it is among them.

@@ -247,8 +247,7 @@ public class ShopController : MonoBehaviour
     float EpochTimeNow()
     {
         System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        float timeNow = (float)(System.DateTime.UtcNow - epochStart).TotalSeconds;
-        return timeNow;
+        return (float)(System.DateTime.UtcNow - epochStart).TotalSeconds;
     }
 
     string TimerString(int totalSeconds)

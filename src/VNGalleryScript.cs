@@ -131,7 +131,6 @@ public class VNGalleryScript : MonoBehaviour
                 float _GetX = 0;
                 float _GetY = 0;
                 string _actionID = string.Empty;
-                int _focusListRange = 0;
 
                 // Positions are stored as strings, with a dot whatever the player's culture; float.Parse
                 // throws on text it cannot read.
